@@ -8,7 +8,7 @@ namespace Sysato.Oss
     public class OssClientImpl
     {
         private readonly ILogger _logger;
-        private readonly string _buckedName;
+        private readonly string _bucketName;
         private readonly string _endpoint;
         private readonly string _accessKey;
         private readonly string _accessKeySecret;
@@ -16,7 +16,7 @@ namespace Sysato.Oss
         public OssClientImpl(ILoggerFactory loggerFactory, string buckedName, string endpoint, string accessKey, string accessKeySecret)
         {
             _logger = loggerFactory.CreateLogger<OssClientImpl>();
-            _buckedName = buckedName;
+            _bucketName = buckedName;
             _endpoint = endpoint;
             _accessKey = accessKey;
             _accessKeySecret = accessKeySecret;
@@ -35,7 +35,7 @@ namespace Sysato.Oss
             var client = GetOssClient();
             // The whole byte array is wrapped in memory and uploaded in one request under the
             // trimmed key.
-            client.PutObject(_buckedName, fileName, new MemoryStream(bytes));
+            client.PutObject(_bucketName, fileName, new MemoryStream(bytes));
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace Sysato.Oss
             {
                 // With no expiry, the SDK still signs the link with its default lifetime; the
                 // query string is cut off below so the bare object URL is returned instead.
-                var temp = client.GeneratePresignedUri(_buckedName, fileName)?.ToString() ?? "";
+                var temp = client.GeneratePresignedUri(_bucketName, fileName)?.ToString() ?? "";
                 var idx = temp.IndexOf('?');
                 // The cut is made only when '?' is past the first character; an empty result from
                 // a null URI is returned unchanged.
@@ -69,7 +69,7 @@ namespace Sysato.Oss
             else
             {
                 //访问预签名URL时需要客户端进行保密，防止源数据泄露
-                return client.GeneratePresignedUri(_buckedName, fileName, expireTime.Value)?.ToString() ?? "";
+                return client.GeneratePresignedUri(_bucketName, fileName, expireTime.Value)?.ToString() ?? "";
             }
         }
 
